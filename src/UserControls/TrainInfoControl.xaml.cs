@@ -16,8 +16,8 @@ namespace TrainSelectApp.UserControls
 
         void TrainInfoControl_Loaded(object sender, RoutedEventArgs e)
         {
-             // DataContext is taken from TrainInfo once, on Loaded, so setting TrainInfo after the
-             // control has loaded does not rebind it.
+             // DataContext is taken from TrainInfo on Loaded; the TrainInfo setter rebinds it when
+             // a train is set after the control has loaded.
              this.DataContext = TrainInfo;
         }
 
@@ -26,7 +26,7 @@ namespace TrainSelectApp.UserControls
         public TrainInfo TrainInfo
         {
             get { return trainInfo; }
-            set { trainInfo = value; }
+            set { trainInfo = value; this.DataContext = value; }
         }
         
     }

@@ -23,13 +23,12 @@ namespace TrainSelectApp.Views.TrainStop
         }
 
         /// <summary>
-        /// Marks the return as not a first navigation before going back, so the previous page can
-        /// tell it is being revisited.
+        /// Marks the return as not a first navigation, so the previous page can tell it is being
+        /// revisited. The back key itself then goes back one page.
         /// </summary>
         private void TrainInfoDetail_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
         {
             App.IsFirstNav = false;
-            NavigationService.GoBack();
         }
 
         private void TrainInfoDetail_Loaded(object sender, RoutedEventArgs e)
