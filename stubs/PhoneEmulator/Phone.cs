@@ -47,6 +47,7 @@ namespace PhoneEmulator
         {
             string[] words = command.Trim().Split(' ', 3);
             string target = words.Length > 1 ? words[1] : null;
+            if (target == null && words[0] != "screen" && words[0] != "back") words[0] = "";
             switch (words[0])
             {
                 case "screen":

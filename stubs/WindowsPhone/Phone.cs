@@ -186,8 +186,10 @@ namespace Microsoft.Phone.Shell
         public bool IsClosed { get; private set; }
         public event EventHandler<LaunchingEventArgs> Launching;
         public event EventHandler<ClosingEventArgs> Closing;
+#pragma warning disable CS0067 // this phone never sends the app to the background, so these never fire
         public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
+#pragma warning restore CS0067
 
         public void Launch()
         {
