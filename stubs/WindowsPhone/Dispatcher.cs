@@ -111,20 +111,17 @@ namespace System.Windows.Threading
         private readonly Dispatcher dispatcher = Dispatcher.Current;
 
         public TimeSpan Interval { get; set; }
-        public bool IsEnabled { get; private set; }
         public event EventHandler Tick;
         internal DateTime DueAt;
 
         public void Start()
         {
-            IsEnabled = true;
             DueAt = DateTime.UtcNow + Interval;
             dispatcher.StartTimer(this);
         }
 
         public void Stop()
         {
-            IsEnabled = false;
             dispatcher.StopTimer(this);
         }
 

@@ -13,18 +13,12 @@ using Microsoft.Phone.Shell;
 
 namespace System.Windows.Navigation
 {
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(object content, Uri uri) { Content = content; Uri = uri; }
-        public object Content { get; private set; }
-        public Uri Uri { get; private set; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public NavigationFailedEventArgs(Exception exception, Uri uri) { Exception = exception; Uri = uri; }
+        public NavigationFailedEventArgs(Exception exception) { Exception = exception; }
         public Exception Exception { get; private set; }
-        public Uri Uri { get; private set; }
         public bool Handled { get; set; }
     }
 
@@ -33,7 +27,6 @@ namespace System.Windows.Navigation
         private readonly Microsoft.Phone.Controls.PhoneApplicationFrame frame;
         internal NavigationService(Microsoft.Phone.Controls.PhoneApplicationFrame frame) { this.frame = frame; }
 
-        public bool CanGoBack { get { return frame.CanGoBack; } }
         public bool Navigate(Uri source) { return frame.Navigate(source); }
         public void GoBack() { frame.GoBack(); }
     }
@@ -78,13 +71,13 @@ namespace Microsoft.Phone.Controls
                 }
                 catch (Exception ex)
                 {
-                    NavigationFailedEventArgs failed = new NavigationFailedEventArgs(ex, source);
+                    NavigationFailedEventArgs failed = new NavigationFailedEventArgs(ex);
                     if (NavigationFailed != null) NavigationFailed(this, failed);
                     if (failed.Handled) return;
                     throw;
                 }
                 if (Content is PhoneApplicationPage current) backStack.Push(current);
-                Show(page, source);
+                Show(page);
             });
             return true;
         }
@@ -92,7 +85,7 @@ namespace Microsoft.Phone.Controls
         public void GoBack()
         {
             if (!CanGoBack) throw new InvalidOperationException("No entries in the back stack.");
-            Dispatcher.BeginInvoke(() => Show(backStack.Pop(), null));
+            Dispatcher.BeginInvoke(() => Show(backStack.Pop()));
         }
 
         /// <summary>The hardware back key: the page may cancel it; with nothing to go back to, the app closes.</summary>
@@ -105,11 +98,11 @@ namespace Microsoft.Phone.Controls
             else PhoneApplicationService.Current.Close();
         }
 
-        private void Show(PhoneApplicationPage page, Uri source)
+        private void Show(PhoneApplicationPage page)
         {
             page.NavigationService = service;
             Content = page;
-            if (Navigated != null) Navigated(this, new NavigationEventArgs(page, source));
+            if (Navigated != null) Navigated(this, new NavigationEventArgs());
             page.RaiseLoaded();
         }
     }
