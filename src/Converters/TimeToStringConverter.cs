@@ -26,12 +26,12 @@ namespace TrainSelectApp.Converters
             }
             else
             {
-                // Integer division gives whole hours; for example, 150 minutes gives 2, shown as
-                // "2时".
-                double t = int.Parse(value.ToString()) / 60;
+                // Whole hours plus the remaining minutes as hundredths; for example, 150 minutes
+                // gives 2.3, shown as "2时30分", and 120 minutes gives 2, shown as "2时".
+                double t = int.Parse(value.ToString()) / 60 + int.Parse(value.ToString()) % 60 / 100.0;
                 if (t.ToString().Contains("."))
                 {
-                    string[] s = t.ToString().Split('.');
+                    string[] s = t.ToString("0.00").Split('.');
                     return s[0] + "时"+s[1].Substring(0,2)+"分";
                 }
                 else {

@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Net;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using PhoneEmulator;
 using TrainApi;
 using Xunit;
@@ -31,6 +33,24 @@ namespace TrainSelectApp.Tests
             phone.Run("type AutoStartText " + start);
             phone.Run("type AutoStopText " + stop);
             return phone.Run("tap 确定");
+        }
+
+        /// <summary>Runs a step with an HTML error page answering in place of the train API.</summary>
+        private static string OnErrorPage(Func<string> step)
+        {
+            WebApplication errorPage = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            errorPage.Run(context => context.Response.WriteAsync("<html><body><h1>502 Bad Gateway</h1><hr></body></html>"));
+            errorPage.StartAsync().Wait();
+            WebRequest.DefaultWebProxy = new WebProxy(errorPage.Urls.First());
+            try
+            {
+                return step();
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = new WebProxy(Api.Urls.First());
+                errorPage.StopAsync().Wait();
+            }
         }
 
         [Fact]
@@ -65,6 +85,9 @@ namespace TrainSelectApp.Tests
                 phone.Run("type TrainIDTextBox " + code);
                 Assert.Equal("== TrainByID ==\n  没有查询到车次信息\n-- app bar: (查询)\n", phone.Run("tap 确定"));
             }
+            phone.Run("tap 查询");
+            phone.Run("type TrainIDTextBox K1");
+            Assert.Equal("== TrainByID ==\n  没有查询到车次信息\n-- app bar: (查询)\n", OnErrorPage(() => phone.Run("tap 确定")));
         }
 
         [Fact]
@@ -97,6 +120,7 @@ namespace TrainSelectApp.Tests
             Phone phone = Open("站站查询");
             Assert.Equal("== TrainByStopZD ==\n  没有查询到列车\n-- app bar: (查询)\n", Search(phone, "上海", "北京"));
             Assert.Contains("-- popup --", phone.Run("tap 查询"));
+            Assert.Equal("== TrainByStopZD ==\n  没有查询到列车\n-- app bar: (查询)\n", OnErrorPage(() => Search(phone, "北京", "上海")));
         }
 
         [Fact]
@@ -114,6 +138,8 @@ namespace TrainSelectApp.Tests
         {
             Phone phone = Open("中转查询");
             Assert.Equal("== TrainByMiddle ==\n  没有查询到换乘方案\n-- app bar: (查询)\n", Search(phone, "广州", "北京"));
+            phone.Run("tap 查询");
+            Assert.Equal("== TrainByMiddle ==\n  没有查询到换乘方案\n-- app bar: (查询)\n", OnErrorPage(() => Search(phone, "天津", "杭州")));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using PhoneEmulator;
+using TrainSelectApp.Converters;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -69,6 +70,17 @@ namespace TrainSelectApp.Tests
             string message = phone.Run("icon NumText");
             Assert.Contains("!! 请输入您的座位号!", message);
             Assert.DoesNotContain("不正确", message);
+        }
+
+        [Fact]
+        public void TimeToStringConverterShowsHoursAndMinutes()
+        {
+            TimeToStringConverter converter = new TimeToStringConverter();
+            Assert.Equal("14时12分", converter.Convert("14:12", typeof(string), "1", null));
+            Assert.Equal("0分", converter.Convert("0", typeof(string), "1", null));
+            Assert.Equal("2时30分", converter.Convert("150", typeof(string), "0", null));
+            Assert.Equal("2时05分", converter.Convert("125", typeof(string), "0", null));
+            Assert.Equal("2时", converter.Convert("120", typeof(string), "0", null));
         }
 
         [Fact]

@@ -37,6 +37,8 @@ namespace TrainSelectApp.Views.RoadCS
         {
             DB = new TrainDataContext(TrainDataContext.connStr);
             LoadRoadCS();
+            // The tips are read into CSInfos, so the context is released before the next load.
+            DB.Dispose();
         }
 
         /// <summary>

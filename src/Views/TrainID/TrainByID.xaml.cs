@@ -23,8 +23,7 @@ namespace TrainSelectApp.Views.TrainID
         /// </summary>
         string TrainID = string.Empty;
         /// <summary>
-        /// This index is never reset, so when nothing matches, the train picked by an earlier
-        /// search is used again, or L0 on the first search.
+        /// This index is reset on each response, so when nothing matches, L0 is used.
         /// </summary>
         int MarkByID = 0;
 
@@ -93,9 +92,21 @@ namespace TrainSelectApp.Views.TrainID
         {
             if (e.Error == null)
             {
-                XElement root = XElement.Parse(e.Result.ToString().Trim());
-                // The UI is changed on the dispatcher thread. Parsing is done before that, so
-                // malformed XML throws in the callback.
+                XElement root;
+                // The UI is changed on the dispatcher thread. Parsing is done before that; a body
+                // that is not XML, such as an error page, shows the no-result text.
+                try
+                {
+                    root = XElement.Parse(e.Result.ToString().Trim());
+                }
+                catch (System.Xml.XmlException)
+                {
+                    mainPivot.Visibility = Visibility.Collapsed;
+                    LoadingBar.Visibility = Visibility.Collapsed;
+                    ResultText.Visibility = Visibility.Visible;
+                    ContentPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    return;
+                }
                 this.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         ResultByTrainID = new ResultInfo();
@@ -103,6 +114,7 @@ namespace TrainSelectApp.Views.TrainID
                         if (resultByTrainID.Total > 0)
                         {
                             resultByTrainID.TrainInfos = new List<TrainInfo>();
+                            MarkByID = 0;
                             for (int i = 0; i < resultByTrainID.Total; i++)
                             {
                                 // Stops at the first Ln whose code contains the ID, which gives

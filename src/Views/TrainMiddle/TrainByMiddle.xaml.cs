@@ -115,13 +115,13 @@ namespace TrainSelectApp.Views.TrainMiddle
             if (e.Error == null)
             {
                 int length = e.Result.ToString().Length;
-                // Replies of 40 characters or fewer are taken as carrying no plans.
-                if (length > 40)
+                // Replies of 40 characters or fewer, or without the three section headings (such as
+                // an error page), are taken as carrying no plans.
+                if (length > 40 && e.Result.Contains("距离最短：") && e.Result.Contains("时间最短：") && e.Result.Contains("报价最短："))
                 {
                     // Each of the three section headings becomes the single marker '短', so the
                     // split gives the text before the first heading, then the distance, time and
-                    // price sections. Indexes 1 to 3 must exist, or an IndexOutOfRangeException is
-                    // thrown.
+                    // price sections; the headings checked above make indexes 1 to 3 exist.
                     string result = e.Result.ToString().Replace("<br />", "").Replace("\r\n", "").Replace("距离最短：", "短")
                         .Replace("时间最短：", "短").Replace("报价最短：", "短").Replace("qunar->", "");
                     string[] strArr = result.Split('短');

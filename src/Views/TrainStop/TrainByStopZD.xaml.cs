@@ -93,9 +93,20 @@ namespace TrainSelectApp.Views.TrainStop
         {
             if (e.Error == null)
             {
-                // The response is expected to be XML; a body that does not parse throws here
-                // rather than reaching the error branch.
-                XElement results = XElement.Parse(e.Result.ToString());
+                // The response is expected to be XML; a body that does not parse, such as an error
+                // page, shows the result message.
+                XElement results;
+                try
+                {
+                    results = XElement.Parse(e.Result.ToString());
+                }
+                catch (System.Xml.XmlException)
+                {
+                    LoadingBar.Visibility = Visibility.Collapsed;
+                    ResultText.Visibility = Visibility.Visible;
+                    ContentPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    return;
+                }
                 // An empty root element means no matches and shows the result message.
                 int resultCount = results.Nodes().Count();
                 if (resultCount > 0)

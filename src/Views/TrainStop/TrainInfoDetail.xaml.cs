@@ -23,12 +23,14 @@ namespace TrainSelectApp.Views.TrainStop
         }
 
         /// <summary>
-        /// Marks the return as not a first navigation, so the previous page can tell it is being
-        /// revisited. The back key itself then goes back one page.
+        /// Marks the return as not a first navigation before going back, so the previous page can
+        /// tell it is being revisited. The key is cancelled, so the phone does not go back again.
         /// </summary>
         private void TrainInfoDetail_BackKeyPress(object sender, System.ComponentModel.CancelEventArgs e)
         {
             App.IsFirstNav = false;
+            e.Cancel = true;
+            NavigationService.GoBack();
         }
 
         private void TrainInfoDetail_Loaded(object sender, RoutedEventArgs e)
