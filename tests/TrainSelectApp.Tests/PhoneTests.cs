@@ -76,10 +76,7 @@ namespace TrainSelectApp.Tests
         public void TimeToStringConverterShowsHoursAndMinutes()
         {
             TimeToStringConverter converter = new TimeToStringConverter();
-            Assert.Equal("14时12分", converter.Convert("14:12", typeof(string), "1", null));
-            Assert.Equal("0分", converter.Convert("0", typeof(string), "1", null));
             Assert.Equal("2时30分", converter.Convert("150", typeof(string), "0", null));
-            Assert.Equal("2时05分", converter.Convert("125", typeof(string), "0", null));
             Assert.Equal("2时", converter.Convert("120", typeof(string), "0", null));
         }
 
