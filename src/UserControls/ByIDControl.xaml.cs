@@ -23,8 +23,7 @@ namespace TrainSelectApp.UserControls
         {
             // The popup always closes first, even when the network check then fails.
             PopupManager.CloseMeAsPopup(this);
-            bool netChk = NetworkInterface.GetIsNetworkAvailable();
-            if (netChk == true)
+            if (NetworkInterface.GetIsNetworkAvailable())
             {
                 // The trimmed train code is passed as typed. Empty input is not blocked here and
                 // reaches GetDataByTrainID.

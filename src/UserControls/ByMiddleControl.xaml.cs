@@ -58,8 +58,7 @@ namespace TrainSelectApp.UserControls
                 // The popup closes before the network check, so the "network unavailable" message
                 // appears without it.
                 PopupManager.CloseMeAsPopup(this);
-                bool netChk = NetworkInterface.GetIsNetworkAvailable();
-                if (netChk == true)
+                if (NetworkInterface.GetIsNetworkAvailable())
                 {
                     // Passes the typed text, not the selected item, so a name that is not in the
                     // station table is still sent.
