@@ -107,7 +107,7 @@ namespace TrainSelectApp
                             // Every StopName element, at any depth, becomes one row. Nothing is
                             // written until the single SubmitChanges below.
                             StopInfo stop=new StopInfo();
-                            stop.StopName=item.Value.ToString();
+                            stop.StopName=item.Value;
                             //保存数据
                             DB.StopInfos.InsertOnSubmit(stop);
 
@@ -127,9 +127,9 @@ namespace TrainSelectApp
                             CSInfo cs = new CSInfo();
                             // Element returns null for a missing child, so a CS entry lacking
                             // CSID, CSName or CSContent throws NullReferenceException here.
-                            cs.CSID = item.Element("CSID").Value.ToString();
-                            cs.CSName = item.Element("CSName").Value.ToString();
-                            cs.CSContent = item.Element("CSContent").Value.ToString();
+                            cs.CSID = item.Element("CSID").Value;
+                            cs.CSName = item.Element("CSName").Value;
+                            cs.CSContent = item.Element("CSContent").Value;
                             //保存数据
                             DB.CSInfos.InsertOnSubmit(cs);
 

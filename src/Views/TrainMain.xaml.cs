@@ -105,7 +105,7 @@ namespace TrainSelectApp.Views
                         }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(ex.Message.ToString());
+                            MessageBox.Show(ex.Message);
                         }
                         break;
 

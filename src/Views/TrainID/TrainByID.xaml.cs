@@ -74,7 +74,7 @@ namespace TrainSelectApp.Views.TrainID
             string requestUrl = string.Format(@"http://train.api.qunar.com/checi.jsp?checi={0}", trainID);
             // The query sends the ID as typed; only the local match uses the upper-case copy.
             this.TrainID = trainID.ToUpper();
-            RequestTrainInfo(requestUrl.ToString());
+            RequestTrainInfo(requestUrl);
         }
 
         private void RequestTrainInfo(string requestUrl)
@@ -97,7 +97,7 @@ namespace TrainSelectApp.Views.TrainID
                 // that is not XML, such as an error page, shows the no-result text.
                 try
                 {
-                    root = XElement.Parse(e.Result.ToString().Trim());
+                    root = XElement.Parse(e.Result.Trim());
                 }
                 catch (System.Xml.XmlException)
                 {
@@ -121,7 +121,7 @@ namespace TrainSelectApp.Views.TrainID
                                 // the first of several possible partial matches.
                                 XElement markElement = root.Element("L" + i.ToString());
 
-                                if (markElement.Element("code").Value.ToString().Contains(TrainID))
+                                if (markElement.Element("code").Value.Contains(TrainID))
                                 {
                                     MarkByID = i;
                                     break;

@@ -114,7 +114,7 @@ namespace TrainSelectApp.Views.TrainMiddle
             // A network error and a short reply both end in the "no transfer plan" text.
             if (e.Error == null)
             {
-                int length = e.Result.ToString().Length;
+                int length = e.Result.Length;
                 // Replies of 40 characters or fewer, or without the three section headings (such as
                 // an error page), are taken as carrying no plans.
                 if (length > 40 && e.Result.Contains("距离最短：") && e.Result.Contains("时间最短：") && e.Result.Contains("报价最短："))
@@ -122,7 +122,7 @@ namespace TrainSelectApp.Views.TrainMiddle
                     // Each of the three section headings becomes the single marker '短', so the
                     // split gives the text before the first heading, then the distance, time and
                     // price sections; the headings checked above make indexes 1 to 3 exist.
-                    string result = e.Result.ToString().Replace("<br />", "").Replace("\r\n", "").Replace("距离最短：", "短")
+                    string result = e.Result.Replace("<br />", "").Replace("\r\n", "").Replace("距离最短：", "短")
                         .Replace("时间最短：", "短").Replace("报价最短：", "短").Replace("qunar->", "");
                     string[] strArr = result.Split('短');
                     // New collections are created before parsing, so plans from an earlier search
@@ -178,14 +178,14 @@ namespace TrainSelectApp.Views.TrainMiddle
                 //换乘时间
                 info.Time = pArr[4].Split('：')[1];
                 //换乘票价
-                if (pArr[5].Split('：')[1].ToString() == "2.147483647E9")
+                if (pArr[5].Split('：')[1] == "2.147483647E9")
                 {
                     info.Money = "不详";
                 }
                 else
                 {
                     // Drops the fraction, so "356.5" is shown as "356".
-                    info.Money = pArr[5].Split('：')[1].ToString().Split('.')[0].ToString();
+                    info.Money = pArr[5].Split('：')[1].Split('.')[0];
                 }
 
                 // Items are added through the dispatcher, so they reach the bound collections on

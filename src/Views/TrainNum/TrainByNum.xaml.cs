@@ -29,7 +29,7 @@ namespace TrainSelectApp.Views.TrainNum
             int getNum;
             // Non-numeric or empty input clears the result and asks for a seat number instead of
             // showing an error text.
-            if (int.TryParse(NumText.Text.ToString(), out getNum))
+            if (int.TryParse(NumText.Text, out getNum))
             {
                 Debug.WriteLine(getNum.ToString());
                 // Numbers outside 1..118, including zero and negatives, are reported as an invalid

@@ -98,7 +98,7 @@ namespace TrainSelectApp.Views.TrainStop
                 XElement results;
                 try
                 {
-                    results = XElement.Parse(e.Result.ToString());
+                    results = XElement.Parse(e.Result);
                 }
                 catch (System.Xml.XmlException)
                 {
