@@ -45,9 +45,9 @@ namespace TrainSelectApp.UserControls
         {
             // Loads every station into memory once. Both boxes share the same list and filter it
             // by substring on StopName.
-            List<StopInfo> AofS = (from c in DB.StopInfos select c).ToList();
-            AutoStartText.ItemsSource = AofS;
-            AutoStopText.ItemsSource = AofS;
+            List<StopInfo> stopInfos = (from c in DB.StopInfos select c).ToList();
+            AutoStartText.ItemsSource = stopInfos;
+            AutoStopText.ItemsSource = stopInfos;
         }
         private void btnTrue_Click(object sender, RoutedEventArgs e)
         {

@@ -7,12 +7,12 @@ namespace TrainSelectApp.Views
     /// </summary>
     public class MoreItem
     {
-        private string iiconUrl;
+        private string iconUrl;
 
         public string IconUrl
         {
-            get { return iiconUrl; }
-            set { iiconUrl = value; }
+            get { return iconUrl; }
+            set { iconUrl = value; }
         }
 
         private string itemName;
