@@ -190,7 +190,7 @@ namespace TrainSelectApp.Views.TrainMiddle
 
                 // Items are added through the dispatcher, so they reach the bound collections on
                 // the UI thread.
-                base.Dispatcher.BeginInvoke(new Action(() =>
+                this.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     switch (Type)
                     {
