@@ -4,13 +4,11 @@ using System.Data.Linq.Mapping;
 namespace TrainSelectApp.Model
 {
     /// <summary>
+    /// 乘车常识类
+    /// 常识编号、名称及内容
     /// With no Name given, the mapped table is called CSInfo.
     /// </summary>
     [Table]
-    /// <summary>
-    /// 车型信息类
-    /// 车型编号、名称及内容
-    /// </summary>
     public class CSInfo
     {
         /// <summary>
@@ -18,7 +16,7 @@ namespace TrainSelectApp.Model
         /// </summary>
         private string csid;
         /// <summary>
-        /// 车型编号
+        /// 常识编号
         /// </summary>
         [Column(IsPrimaryKey = true)]
         public string CSID
@@ -28,7 +26,7 @@ namespace TrainSelectApp.Model
         }
         private string csname;
         /// <summary>
-        /// 车型名称
+        /// 常识名称
         /// </summary>
         [Column]
         public string CSName

@@ -56,7 +56,7 @@ namespace TrainSelectApp.Views
             this.NavigationService.Navigate(new Uri("/Views/TrainMiddle/TrainByMiddle.xaml", UriKind.Relative));
         }
 
-        //考查
+        //靠窗
         private void HubTile_Tap_KaoChuang(object sender, System.Windows.Input.GestureEventArgs e)
         {
             this.NavigationService.Navigate(new Uri("/Views/TrainNum/TrainByNum.xaml", UriKind.Relative));

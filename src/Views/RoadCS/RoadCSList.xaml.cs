@@ -19,7 +19,7 @@ namespace TrainSelectApp.Views.RoadCS
         private TrainDataContext DB;
 
         /// <summary>
-        /// Every 50 ms one office is added, so the list fills in gradually instead of all at once.
+        /// Every 50 ms one tip is added, so the list fills in gradually instead of all at once.
         /// </summary>
         private DispatcherTimer timer = new DispatcherTimer()
         {
@@ -78,7 +78,7 @@ namespace TrainSelectApp.Views.RoadCS
             // Relies on the tap selecting the row first. With no selection the tap does nothing.
             if (listCS.SelectedItem != null)
             {
-                // The detail page reads the chosen office from App.CSInfo, so it is set before
+                // The detail page reads the chosen tip from App.CSInfo, so it is set before
                 // navigating.
                 App.CSInfo = listCS.SelectedItem as CSInfo;
                 NavigationService.Navigate(new Uri("/Views/RoadCS/RoadCSDetail.xaml", UriKind.Relative));
